@@ -296,6 +296,22 @@ public partial class GameManager : Singleton<GameManager>
         InitIfNecessary();
     }
 
+    /// <summary>
+    /// Takes the scene's MyData and MyAd and reads the heroes from the save once for each
+    /// GameManager, so that hero progress stays in memory between saves.
+    /// </summary>
+    private void InitIfNecessary()
+    {
+        if (myData != null)
+        {
+            return;
+        }
+        myData = Singleton<MyData>.Instance;
+        myAd = Singleton<MyAd>.Instance;
+        heroS = JsonUtility.FromJson<MyHero>(myData.heroS);
+        heroA = JsonUtility.FromJson<MyHero>(myData.heroA);
+    }
+
     // Update is called once per frame
     void Update()
     {
@@ -562,13 +578,13 @@ public partial class GameManager : Singleton<GameManager>
     /// </summary>
     private int CalculateFarmLandFoodRadio()
     {
-        var offlineLevel = OfflineFarmLandLevel();
+        var onlineLevel = OnlineFarmLandLevel();
         if (myData.pop <= 0)
         {
-            return offlineLevel;
+            return onlineLevel;
         }
         double n = 1.0D + 0.1D * Math.Log(myData.pop, 2);
-        return (int)(offlineLevel * n);
+        return (int)(onlineLevel * n);
     }
 
     /// <summary>
