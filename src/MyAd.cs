@@ -68,8 +68,9 @@ public class MyAd : Singleton<MyAd>, IUnityAdsInitializationListener, IUnityAdsL
 
     public void OnUnityAdsShowComplete(string adUnitId, UnityAdsShowCompletionState showCompletionState)
     {
-        // Only a fully watched ad pays; skipped or unknown endings get nothing. The next ad is
-        // loaded only after a completed show.
+        // A shown ad is spent. Only a fully watched ad pays; skipped or unknown endings get
+        // nothing. The next ad is loaded only after a completed show.
+        loaded = false;
         if (adUnitId.Equals(_adUnitId) && showCompletionState.Equals(UnityAdsShowCompletionState.COMPLETED))
         {
             // Grant a reward.
@@ -88,6 +89,7 @@ public class MyAd : Singleton<MyAd>, IUnityAdsInitializationListener, IUnityAdsL
     public void OnUnityAdsShowFailure(string adUnitId, UnityAdsShowError error, string message)
     {
         Debug.Log($"Error showing Ad Unit {adUnitId}: {error.ToString()} - {message}");
+        loaded = false;
     }
 
     public void OnUnityAdsShowStart(string adUnitId) { }
