@@ -306,8 +306,8 @@ public partial class GameManager : Singleton<GameManager>
         {
             return;
         }
-        myData = Singleton<MyData>.Instance;
-        myAd = Singleton<MyAd>.Instance;
+        myData = MyData.Instance;
+        myAd = MyAd.Instance;
         heroS = JsonUtility.FromJson<MyHero>(myData.heroS);
         heroA = JsonUtility.FromJson<MyHero>(myData.heroA);
     }

@@ -11,12 +11,12 @@ public class MyAd : Singleton<MyAd>, IUnityAdsInitializationListener, IUnityAdsL
 
     public void TryLoad()
     {
-        Singleton<GameManager>.Instance.HandleUserEarnedReward();
+        GameManager.Instance.HandleUserEarnedReward();
     }
 
     public bool TryShow()
     {
-        Singleton<GameManager>.Instance.HandleUserEarnedReward();
+        GameManager.Instance.HandleUserEarnedReward();
         return true;
     }
 
@@ -75,7 +75,7 @@ public class MyAd : Singleton<MyAd>, IUnityAdsInitializationListener, IUnityAdsL
         {
             // Grant a reward.
             Debug.Log("Unity Ads Rewarded Ad Completed");
-            Singleton<GameManager>.Instance.HandleUserEarnedReward();
+            GameManager.Instance.HandleUserEarnedReward();
             // Load another ad:
             Load();
         }

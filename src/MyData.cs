@@ -45,13 +45,13 @@ public class MyData : Singleton<MyData>
             // FromJsonOverwrite keeps field defaults, such as land 100, for keys the save lacks.
             if (!MySave.HasGameSaveData())
             {
-                Singleton<MyData>.Instance.InitIfNecessary();
+                Instance.InitIfNecessary();
                 var myHeroS = MyHero.NewHeroS();
                 var myHeroA = MyHero.NewHeroA();
                 Save(myHeroS, myHeroA);
             }
-            JsonUtility.FromJsonOverwrite(MySave.Load(), Singleton<MyData>.Instance);
-            Singleton<MyData>.Instance.InitIfNecessary();
+            JsonUtility.FromJsonOverwrite(MySave.Load(), Instance);
+            Instance.InitIfNecessary();
             loaded = true;
         }
         catch (Exception e)
@@ -68,13 +68,13 @@ public class MyData : Singleton<MyData>
             // A null hero keeps its previously stored JSON.
             if (myHeroS != null)
             {
-                Singleton<MyData>.Instance.heroS = JsonUtility.ToJson(myHeroS);
+                Instance.heroS = JsonUtility.ToJson(myHeroS);
             }
             if (myHeroA != null)
             {
-                Singleton<MyData>.Instance.heroA = JsonUtility.ToJson(myHeroA);
+                Instance.heroA = JsonUtility.ToJson(myHeroA);
             }
-            MySave.Save(JsonUtility.ToJson(Singleton<MyData>.Instance));
+            MySave.Save(JsonUtility.ToJson(Instance));
             loaded = true;
         }
         catch (Exception e)

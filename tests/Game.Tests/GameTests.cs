@@ -31,7 +31,7 @@ public class GameTests : IDisposable
         Directory.Delete(folder, true);
     }
 
-    private static MyData Data => Singleton<MyData>.Instance;
+    private static MyData Data => MyData.Instance;
 
     private static string SavePath => Path.Combine(Application.persistentDataPath, "save.json");
 
