@@ -160,15 +160,15 @@ public class MyData : Singleton<MyData>
             var sum = MyUtils.CalculateMulti(b, interval);
             return AddFood(sum);
         }
-        var incre = land - food;
-        if (b <= incre)
+        var room = land - food;
+        if (b <= room)
         {
             food += b;
             return b;
         }
-        var incre2 = b - incre;
-        food += incre;
-        AddPickBar(incre2);
+        var overflow = b - room;
+        food += room;
+        AddPikeBar(overflow);
         return b;
     }
 
@@ -179,15 +179,15 @@ public class MyData : Singleton<MyData>
             var sum = MyUtils.CalculateMulti(b, interval);
             return AddWood(sum);
         }
-        var incre = land - wood;
-        if (b <= incre)
+        var room = land - wood;
+        if (b <= room)
         {
             wood += b;
             return b;
         }
-        var incre2 = b - incre;
-        wood += incre;
-        AddArcherBar(incre2);
+        var overflow = b - room;
+        wood += room;
+        AddArcherBar(overflow);
         return b;
     }
 
@@ -198,20 +198,20 @@ public class MyData : Singleton<MyData>
             var sum = MyUtils.CalculateMulti(b, interval);
             return AddGold(sum);
         }
-        var incre = land - gold;
-        if (b <= incre)
+        var room = land - gold;
+        if (b <= room)
         {
             gold += b;
             return b;
         }
-        var incre2 = b - incre;
-        gold += incre;
-        AddCavalryBar(incre2);
+        var overflow = b - room;
+        gold += room;
+        AddCavalryBar(overflow);
         return b;
     }
 
 
-    public void AddPickBar(int b)
+    public void AddPikeBar(int b)
     {
         pikeBar = MyUtils.CalculatePlus(pikeBar, b);
     }
