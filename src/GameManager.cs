@@ -258,17 +258,17 @@ public partial class GameManager : Singleton<GameManager>
             myData.chip -= cost;
             myData.assemble += total;
             var myHero = size == 0 ? heroS : heroA;
-            var letter = size == 0 ? "传说" : "神话";
+            var rarity = size == 0 ? "传说" : "神话";
             if (myHero.level <= 0)
             {
                 myHero.level = 1;
-                TipMsg(string.Format("合成{0}次，获得{1}英雄{2}！！！{3}", total, letter, myHero.FormatName(), extMsg), 1);
+                TipMsg(string.Format("合成{0}次，获得{1}英雄{2}！！！{3}", total, rarity, myHero.FormatName(), extMsg), 1);
             }
             else
             {
                 // A duplicate hero adds a star and leaves the level unchanged.
                 myHero.star += 1;
-                TipMsg(string.Format("合成{0}次，获得重复{1}英雄{2}，转化为星力。{3}", total, letter, myHero.FormatName(), extMsg));
+                TipMsg(string.Format("合成{0}次，获得重复{1}英雄{2}，转化为星力。{3}", total, rarity, myHero.FormatName(), extMsg));
             }
             return;
         }
@@ -278,11 +278,11 @@ public partial class GameManager : Singleton<GameManager>
         var incr = (length - size) * offlineLevel;
         // Maps sizes 2..length-1 onto cadArr indexes 0..cadCount-1.
         var index = size - heroCount;
-        var letter2 = MyUtils.cadArr[index];
+        var cadName = MyUtils.cadArr[index];
         myData.chip -= cost;
         myData.assemble += total;
         myData.AddGold(incr, total);
-        TipMsg(string.Format("合成{0}次，获得{1}，售出{2}黄金。{3}", total, letter2, MyUtils.Num(incr), extMsg));
+        TipMsg(string.Format("合成{0}次，获得{1}，售出{2}黄金。{3}", total, cadName, MyUtils.Num(incr), extMsg));
     }
     private void Start()
     {
@@ -508,32 +508,32 @@ public partial class GameManager : Singleton<GameManager>
         curText.text = extMsg2 + CalculateExploreSecond();
         //合成
         var assembleButton = buttonDic["Assemble"];
-        var curText2 = assembleButton.GetComponentInChildren<Text>();
+        var assembleText = assembleButton.GetComponentInChildren<Text>();
         if (adConfirmTime > 0)
         {
             assembleButton.GetComponent<Image>().color = MyUtils.fullColor;
-            curText2.text = string.Format("确认观看广告（{0}）", adConfirmTime);
+            assembleText.text = string.Format("确认观看广告（{0}）", adConfirmTime);
         }
         else if (myData.chip >= 10)
         {
             assembleButton.GetComponent<Image>().color = MyUtils.normalColor;
-            curText2.text = string.Format("合成（{0:F1}）", 0.1D * myData.chip);
+            assembleText.text = string.Format("合成（{0:F1}）", 0.1D * myData.chip);
         }
         else
         {
             assembleButton.GetComponent<Image>().color = MyUtils.normalColor;
             var adActionMsg = AdActionMsg();
-            curText2.text = string.Format("图纸不足（{0:F1}）\n是否{1}广告？", 0.1D * myData.chip, adActionMsg);
+            assembleText.text = string.Format("图纸不足（{0:F1}）\n是否{1}广告？", 0.1D * myData.chip, adActionMsg);
         }
         //英雄
         RefreshHeroButton(buttonDic[MyUtils.heroSName], heroS);
         RefreshHeroButton(buttonDic[MyUtils.heroAName], heroA);
     }
 
-    private void RefreshBuildButton(Button button, int offlinelevel, int extLevel, int current)
+    private void RefreshBuildButton(Button button, int offlineLevel, int extLevel, int current)
     {
         var name = button.name;
-        var cost = CalculateBuildCost(offlinelevel);
+        var cost = CalculateBuildCost(offlineLevel);
         Color color;
         // Resources are capped at land, so a cost above land cannot be paid until land grows. That
         // case gets fullColor, while lackColor only means the player must wait.
@@ -551,7 +551,7 @@ public partial class GameManager : Singleton<GameManager>
         }
         button.GetComponent<Image>().color = color;
         var curText = button.GetComponentInChildren<Text>();
-        var curName = MyUtils.buildFormatNameMap[name] + " Lv" + offlinelevel;
+        var curName = MyUtils.buildFormatNameMap[name] + " Lv" + offlineLevel;
         if (extLevel <= 0)
         {
             curText.text = curName;
