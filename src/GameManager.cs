@@ -170,8 +170,7 @@ public partial class GameManager : Singleton<GameManager>
         myData.exploreCount -= getCount;
         myData.AddLand(incr);
         myData.chip += getChip;
-        double n = 0.1D * getChip;
-        TipMsg(string.Format("探索{0}次，获得{1}领土、{2:F1}图纸。{3}", getCount, MyUtils.Num(incr), n, extMsg));
+        TipMsg(string.Format("探索{0}次，获得{1}领土、{2:F1}图纸。{3}", getCount, MyUtils.Num(incr), 0.1D * getChip, extMsg));
     }
 
     /// <summary>
@@ -202,8 +201,7 @@ public partial class GameManager : Singleton<GameManager>
     {
         if (adConfirmTime > 0)
         {
-            var good = myAd.TryShow();
-            adConfirmTime = good ? -1 : 10;
+            adConfirmTime = myAd.TryShow() ? -1 : 10;
             return;
         }
         if (myData.chip < 10)
@@ -504,8 +502,7 @@ public partial class GameManager : Singleton<GameManager>
         var exploreImgButton = buttonDic["ExploreBureau"];
         exploreImgButton.GetComponent<Image>().color = myData.exploreCount > 0 ? MyUtils.normalColor : MyUtils.lackColor;
         var curText = exploreImgButton.GetComponentInChildren<Text>();
-        var extMsg2 = "探索（" + myData.exploreCount + "）\n下一次：";
-        curText.text = extMsg2 + CalculateExploreSecond();
+        curText.text = "探索（" + myData.exploreCount + "）\n下一次：" + CalculateExploreSecond();
         //合成
         var assembleButton = buttonDic["Assemble"];
         var assembleText = assembleButton.GetComponentInChildren<Text>();
@@ -522,8 +519,7 @@ public partial class GameManager : Singleton<GameManager>
         else
         {
             assembleButton.GetComponent<Image>().color = MyUtils.normalColor;
-            var adActionMsg = AdActionMsg();
-            assembleText.text = string.Format("图纸不足（{0:F1}）\n是否{1}广告？", 0.1D * myData.chip, adActionMsg);
+            assembleText.text = string.Format("图纸不足（{0:F1}）\n是否{1}广告？", 0.1D * myData.chip, AdActionMsg());
         }
         //英雄
         RefreshHeroButton(buttonDic[MyUtils.heroSName], heroS);
@@ -660,8 +656,7 @@ public partial class GameManager : Singleton<GameManager>
 
     private int CalculateEffectiveRelicNum()
     {
-        var radio1 = heroS.spec1 > 0 ? 1 : 0;
-        return myData.relic + radio1;
+        return myData.relic + (heroS.spec1 > 0 ? 1 : 0);
     }
 
     /// <summary>
@@ -752,9 +747,7 @@ public partial class GameManager : Singleton<GameManager>
     /// </summary>
     public int GetExtBuildLevel(int buildKind)
     {
-        int heroSLevel = heroS.GetExtBuildLevel(buildKind);
-        int heroALevel = heroA.GetExtBuildLevel(buildKind);
-        return heroSLevel + heroALevel;
+        return heroS.GetExtBuildLevel(buildKind) + heroA.GetExtBuildLevel(buildKind);
     }
 
     /// <summary>
@@ -777,7 +770,7 @@ public partial class GameManager : Singleton<GameManager>
         double archerN = archer > 0 ? Math.Log(archer, 2) : 0;
         double cavalryN = cavalry > 0 ? Math.Log(cavalry, 2) : 0;
         int sum = (int)(pikeN + archerN + cavalryN);
-        return (int)(boost * UnityEngine.Random.Range((sum / 2), sum + 1));
+        return (int)(boost * UnityEngine.Random.Range(sum / 2, sum + 1));
     }
 
     public static void TipMsg(MyStringBuilder builder, int level = 0)

@@ -31,9 +31,8 @@ public class MyAd : Singleton<MyAd>, IUnityAdsInitializationListener, IUnityAdsL
             _adUnitId = "Rewarded_iOS";
             _gameId = "YOUR_IOS_GAME_ID";
         }
-        var testDebug = MyUtils.IsDebug();
         Debug.Log("广告初始化开始！");
-        Advertisement.Initialize(_gameId, testDebug, this);
+        Advertisement.Initialize(_gameId, MyUtils.IsDebug(), this);
         nextLoadSecond = MyUtils.GetSecond(DateTime.Now) + 30;
         Load();
     }
